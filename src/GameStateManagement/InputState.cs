@@ -268,9 +268,9 @@ namespace GameStateManagement
 
             PlayerIndex joystick = player.Controller;
 
-            // InputMode.One moves with the left stick and aims with the right. Any other mode
+            // InputMode.Normal moves with the left stick and aims with the right. Any other mode
             // swaps the sticks.
-            if (player.Options == InputMode.One)
+            if (player.Options == InputMode.Normal)
             {
                 // Each axis has its own 0.1 dead zone, so stick drift is ignored and a mostly
                 // sideways push keeps Y at exactly 0.
@@ -307,7 +307,7 @@ namespace GameStateManagement
 
             // The aim uses the raw stick with no per-axis dead zone and is not normalized. Its
             // length is only compared against the fire threshold.
-            if (player.Options == InputMode.One)
+            if (player.Options == InputMode.Normal)
             {
                 input.FireDirection = currentGamePadStates[(int)(joystick)].ThumbSticks.Right;
             }

@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using GameStateManagement;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Paint_Wars;
+using Paint_Wars.Screens;
+using VirtualPads;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// One Game1 for the whole run, with two virtual pads (PlayerIndex One and Two), on a thread
+    /// of its own: SDL and OpenGL belong to the thread that created them. A frame is what the
+    /// game's loop does, with a fixed step of game time: SDL's events, then Game1.Update and Draw.
+    /// </summary>
+    static class Harness
+    {
+        public static Game1 Game;
+        public static VirtualPad[] Pads;
+        public static readonly TimeSpan Step = TimeSpan.FromTicks(166667);
+
+        static BlockingCollection<Action> work = new BlockingCollection<Action>();
+        static TimeSpan total;
+        static GameTime now = new GameTime();
+        static Action pumpEvents, update, draw;
+        static List<Keys> keys;
+        static Exception startFailure;
+
+        static Harness()
+        {
+            Thread thread = new Thread(() =>
+            {
+                try
+                {
+                    Start();
+                }
+                catch (Exception e)
+                {
+                    startFailure = e;
+                }
+
+                foreach (Action action in work.GetConsumingEnumerable())
+                    action();
+            });
+            thread.IsBackground = true;
+            thread.Start();
+        }
+
+        static void Start()
+        {
+            Game = new Game1();
+            Pads = new VirtualPad[] { new VirtualPad(), new VirtualPad() };
+            Game.RunOneFrame();
+
+            object platform = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+            pumpEvents = (Action)platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance).CreateDelegate(typeof(Action), platform);
+            update = () => Invoke("Update");
+            draw = () => Invoke("Draw");
+            keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        }
+
+        static void Invoke(string method)
+        {
+            typeof(Microsoft.Xna.Framework.Game).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Game, new object[] { now });
+        }
+
+        /// <summary>
+        /// Runs a test's body on the game's thread, from a fresh start: no screens, nobody joined,
+        /// trial mode, nobody signed in, pads and keys released.
+        /// </summary>
+        public static void Run(Action body)
+        {
+            ExceptionDispatchInfo failure = null;
+            ManualResetEventSlim done = new ManualResetEventSlim();
+            work.Add(() =>
+            {
+                try
+                {
+                    if (startFailure != null)
+                        throw new InvalidOperationException("The game did not start.", startFailure);
+                    Reset();
+                    body();
+                }
+                catch (Exception e)
+                {
+                    failure = ExceptionDispatchInfo.Capture(e is TargetInvocationException ? e.InnerException : e);
+                }
+                done.Set();
+            });
+            done.Wait();
+            if (failure != null)
+                failure.Throw();
+        }
+
+        static void Reset()
+        {
+            foreach (GameScreen screen in Manager.GetScreens())
+                Manager.RemoveScreen(screen);
+
+            Globals.playerList.Clear();
+            Globals.shipList.Clear();
+            Globals.bulletList.Clear();
+            Globals.wallList.Clear();
+            Globals.extraList.Clear();
+            Globals.score = new Score();
+            Globals.round = 1;
+            Globals.maxRounds = 15;
+            Globals.musicVolume = 8;
+            Globals.sfxVolume = 8;
+            Guide.IsTrialMode = true;
+            Gamer.SignOutAll();
+            typeof(Microsoft.Xna.Framework.Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Game, false);
+
+            foreach (VirtualPad pad in Pads)
+            {
+                foreach (VirtualPad.Button button in Enum.GetValues(typeof(VirtualPad.Button)))
+                    pad.SetButton(button, false);
+                pad.SetStick(false, 0, 0);
+                pad.SetStick(true, 0, 0);
+            }
+            keys.Clear();
+            Frames(2);
+        }
+
+        public static ScreenManager Manager
+        {
+            get { return (ScreenManager)Game.Components[0]; }
+        }
+
+        public static GameScreen[] Screens
+        {
+            get { return Manager.GetScreens(); }
+        }
+
+        public static GameScreen Top
+        {
+            get { return Screens.Last(); }
+        }
+
+        public static GameTime Now
+        {
+            get { return now; }
+        }
+
+        public static bool ExitRequested
+        {
+            get { return (bool)typeof(Microsoft.Xna.Framework.Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game); }
+        }
+
+        public static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                total += Step;
+                now = new GameTime(total, Step);
+                pumpEvents();
+                update();
+                draw();
+            }
+        }
+
+        public static void Seconds(double seconds)
+        {
+            Frames((int)Math.Ceiling(seconds / Step.TotalSeconds));
+        }
+
+        /// <summary>
+        /// Down for one frame, then up for one.
+        /// </summary>
+        public static void Tap(int pad, VirtualPad.Button button)
+        {
+            Pads[pad].SetButton(button, true);
+            Frames(1);
+            Pads[pad].SetButton(button, false);
+            Frames(1);
+        }
+
+        public static void Key(Keys key, bool down)
+        {
+            if (down && !keys.Contains(key))
+                keys.Add(key);
+            else if (!down)
+                keys.Remove(key);
+        }
+
+        public static void TapKey(Keys key)
+        {
+            Key(key, true);
+            Frames(1);
+            Key(key, false);
+            Frames(1);
+        }
+
+        /// <summary>
+        /// The main menu as the start screen leaves it, fully on.
+        /// </summary>
+        public static MainMenuScreen OpenMainMenu()
+        {
+            MainMenuScreen menu = new MainMenuScreen();
+            Manager.AddScreen(menu, null);
+            Seconds(0.6);
+            return menu;
+        }
+
+        /// <summary>
+        /// Joins both pads in the lobby and starts a match, as players do.
+        /// </summary>
+        public static GameplayScreen StartMatch()
+        {
+            Manager.AddScreen(new LobbyScreen(), null);
+            Seconds(0.6);
+            Tap(0, VirtualPad.Button.X);
+            Tap(1, VirtualPad.Button.X);
+            Tap(0, VirtualPad.Button.A);
+            Seconds(0.6);
+            return (GameplayScreen)Top;
+        }
+    }
+}
