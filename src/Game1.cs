@@ -29,6 +29,7 @@ namespace Paint_Wars
         public static InputManager inputManager = new InputManager();
 
         ScreenManager screenManager;
+        NetworkManager networkManager;
 
         public Game1()
         {
@@ -40,6 +41,8 @@ namespace Paint_Wars
 
             screenManager = new ScreenManager(this);
             Components.Add(screenManager);
+
+            networkManager = new NetworkManager();
 
             screenManager.AddScreen(new IntroScreen(this), null);
         }
@@ -65,6 +68,8 @@ namespace Paint_Wars
             Globals.waveBank = new WaveBank(Globals.engine, "Content/Audio/waves.xwb");
             Globals.soundBank = new SoundBank(Globals.engine, "Content/Audio/sounds.xsb");
             Globals.listener = new AudioListener();
+
+            Globals.debug.LoadContent(graphics, Globals.scoreFont);
         }
 
         protected override void Update(GameTime gameTime)
@@ -72,6 +77,7 @@ namespace Paint_Wars
             inputState.Update();
             inputManager.Update(gameTime);
             Globals.engine.Update();
+            networkManager.Update();
 
             base.Update(gameTime);
         }
@@ -81,6 +87,11 @@ namespace Paint_Wars
             GraphicsDevice.Clear(Color.White);
 
             base.Draw(gameTime);
+
+            // The debug lines go over every screen.
+            screenManager.SpriteBatch.Begin();
+            Globals.debug.Draw(screenManager.SpriteBatch);
+            screenManager.SpriteBatch.End();
         }
     }
 }

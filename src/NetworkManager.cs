@@ -74,6 +74,7 @@ namespace Paint_Wars
         private void HookSessionEvents()
         {
             session.GamerJoined += GamerJoinedEventHandler;
+            session.SessionEnded += SessionEndedEventHandler;
         }
 
         private void GamerJoinedEventHandler(object sender, GamerJoinedEventArgs e)

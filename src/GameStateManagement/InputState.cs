@@ -257,7 +257,8 @@ namespace GameStateManagement
 
         #region Getinput
         /// <summary>
-        /// Builds a device-neutral move and aim for one player from that player's own gamepad only.
+        /// Builds a device-neutral move and aim for one player from that player's own gamepad, or
+        /// from the keyboard and mouse for a keyboard player.
         /// </summary>
         public NeutralInput GetInput(Player player, Vector3 shipPosition)
         {
@@ -265,6 +266,13 @@ namespace GameStateManagement
             input.MovementDirection = Vector2.Zero;
             input.FireDirection = Vector2.Zero;
             input.WantsToFire = false;
+
+            // A keyboard-and-mouse player moves with the keys and aims with the mouse instead.
+            if (player.IsUsingKeyboard)
+            {
+                GetKeyboardInput(ref input, shipPosition);
+                return input;
+            }
 
             PlayerIndex joystick = player.Controller;
 

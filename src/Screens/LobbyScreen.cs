@@ -199,21 +199,7 @@ namespace Paint_Wars.Screens
                 // player.
                 if (input.IsNewButtonPress(Buttons.X, index) && !PlayerAlreadyIn(index))
                 {
-                    Player player = new Player();
-                    //GamerServices
-                    Gamer gamer = null;
-                    gamer = NetworkManager.FindGamer(index);
-
-                    // The fallback name uses the enum name, for example "Player Two", and is
-                    // replaced by the gamertag when one is found.
-                    String name = "Player " + index;
-                    if (gamer != null)
-                    {
-                        name = gamer.Gamertag;
-                    }
-                    // New players start in Normal mode, which the lobby shows as CLASSIC.
-                    player.InitLocal(index, name, InputMode.Normal);
-                    Globals.playerList.Add(player);
+                    JoinPlayer(index);
                 }
 
                 //W/E switch mode de stick
@@ -235,6 +221,37 @@ namespace Paint_Wars.Screens
                     }
                 }
             }
+
+            // The keyboard's X joins one keyboard-and-mouse player, into the first slot that no
+            // pad holds.
+            PlayerIndex freeIndex;
+            if (input.IsNewKeyPress(Keys.X) && !KeyboardAlreadyIn() && FindDisconnectedPad(out freeIndex))
+            {
+                JoinPlayer(freeIndex).IsUsingKeyboard = true;
+            }
+        }
+
+        /// <summary>
+        /// Adds the player for a pad slot, named after the gamer signed in there if there is one.
+        /// </summary>
+        private Player JoinPlayer(PlayerIndex index)
+        {
+            Player player = new Player();
+            //GamerServices
+            Gamer gamer = null;
+            gamer = NetworkManager.FindGamer(index);
+
+            // The fallback name uses the enum name, for example "Player Two", and is
+            // replaced by the gamertag when one is found.
+            String name = "Player " + index;
+            if (gamer != null)
+            {
+                name = gamer.Gamertag;
+            }
+            // New players start in Normal mode, which the lobby shows as CLASSIC.
+            player.InitLocal(index, name, InputMode.Normal);
+            Globals.playerList.Add(player);
+            return player;
         }
 
         private bool PlayerAlreadyIn(PlayerIndex playerIndex)
@@ -250,7 +267,13 @@ namespace Paint_Wars.Screens
 
         private bool KeyboardAlreadyIn()
         {
-            return false; ;
+            foreach (Player player in Globals.playerList)
+            {
+                if (player.IsUsingKeyboard)
+                    return true;
+            }
+
+            return false;
         }
 
         /// <summary>

@@ -73,19 +73,17 @@ namespace Microsoft.Xna.Framework.Net
     public class NetworkSession : IDisposable
     {
         List<Gamer> allGamers = new List<Gamer>();
-        int maxGamers;
 
         public event EventHandler<GamerJoinedEventArgs> GamerJoined;
         public event EventHandler<NetworkSessionEndedEventArgs> SessionEnded;
 
-        NetworkSession(int maxGamers)
+        NetworkSession()
         {
-            this.maxGamers = maxGamers;
         }
 
         public static NetworkSession Create(NetworkSessionType sessionType, int maxLocalGamers, int maxGamers)
         {
-            return new NetworkSession(maxGamers);
+            return new NetworkSession();
         }
 
         public static AvailableNetworkSessionCollection Find(NetworkSessionType sessionType, int maxLocalGamers,
@@ -96,7 +94,7 @@ namespace Microsoft.Xna.Framework.Net
 
         public static NetworkSession Join(AvailableNetworkSession availableSession)
         {
-            return new NetworkSession(4);
+            return new NetworkSession();
         }
 
         public ReadOnlyCollection<Gamer> AllGamers
@@ -106,13 +104,13 @@ namespace Microsoft.Xna.Framework.Net
 
         /// <summary>
         /// Takes in the gamers signed in on this machine since the last call, raising GamerJoined
-        /// once for each, while there is room.
+        /// once for each.
         /// </summary>
         public void Update()
         {
             foreach (SignedInGamer gamer in Gamer.SignedInGamers)
             {
-                if (allGamers.Contains(gamer) || allGamers.Count >= maxGamers)
+                if (allGamers.Contains(gamer))
                     continue;
 
                 allGamers.Add(gamer);

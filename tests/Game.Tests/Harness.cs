@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
@@ -119,6 +120,8 @@ namespace Game.Tests
             Globals.sfxVolume = 8;
             Guide.IsTrialMode = true;
             Gamer.SignOutAll();
+            Globals.debug.IsWriteAble = false;
+            Globals.debug.Clear();
             typeof(Microsoft.Xna.Framework.Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Game, false);
 
             foreach (VirtualPad pad in Pads)
@@ -199,6 +202,24 @@ namespace Game.Tests
             Frames(1);
             Key(key, false);
             Frames(1);
+        }
+
+        /// <summary>
+        /// Presses or releases a mouse button through the X server, where the game reads it.
+        /// </summary>
+        public static void MouseButton(bool down)
+        {
+            Process.Start("xdotool", (down ? "mousedown" : "mouseup") + " 1").WaitForExit();
+        }
+
+        /// <summary>
+        /// The back buffer's pixels in an area, as the last frame drew them.
+        /// </summary>
+        public static Color[] Pixels(Rectangle area)
+        {
+            Color[] pixels = new Color[area.Width * area.Height];
+            Game.GraphicsDevice.GetBackBufferData(area, pixels, 0, pixels.Length);
+            return pixels;
         }
 
         /// <summary>
