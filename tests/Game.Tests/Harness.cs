@@ -8,6 +8,7 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using GameStateManagement;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Paint_Wars;
@@ -132,6 +133,10 @@ namespace Game.Tests
                 pad.SetStick(true, 0, 0);
             }
             keys.Clear();
+
+            // Cues play in real time, which runs far slower than the tests' game time.
+            foreach (Cue cue in ActiveCues())
+                cue.Stop(AudioStopOptions.Immediate);
             Frames(2);
         }
 
@@ -234,7 +239,8 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Joins both pads in the lobby and starts a match, as players do.
+        /// Joins both pads in the lobby and starts a match, as players do. The round has just
+        /// begun when it returns.
         /// </summary>
         public static GameplayScreen StartMatch()
         {
@@ -243,8 +249,36 @@ namespace Game.Tests
             Tap(0, VirtualPad.Button.X);
             Tap(1, VirtualPad.Button.X);
             Tap(0, VirtualPad.Button.A);
-            Seconds(0.6);
-            return (GameplayScreen)Top;
+            return Screens.OfType<GameplayScreen>().Single();
+        }
+
+        /// <summary>
+        /// The names of the cues playing now.
+        /// </summary>
+        public static string[] PlayingCues()
+        {
+            return ActiveCues().Where(cue => cue.IsPlaying).Select(cue => cue.Name).ToArray();
+        }
+
+        static Cue[] ActiveCues()
+        {
+            return ((List<Cue>)typeof(AudioEngine).GetField("ActiveCues", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Globals.engine)).ToArray();
+        }
+
+        /// <summary>
+        /// Where a point of the arena is drawn, as Ship.NewDraw maps it.
+        /// </summary>
+        public static Point ScreenPoint(Vector3 position)
+        {
+            return new Point((int)((position.X / 587f + 0.5f) * 1280), (int)((position.Z / 330f + 0.5f) * 720));
+        }
+
+        /// <summary>
+        /// A private field of one of the game's objects, where nothing else shows it.
+        /// </summary>
+        public static T Field<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
         }
     }
 }

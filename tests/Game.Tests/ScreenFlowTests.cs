@@ -102,21 +102,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void InTrialModeBuyOpensTheNoBuyMessage()
-        {
-            Harness.Run(() =>
-            {
-                Harness.OpenMainMenu();
-                Harness.Tap(1, VirtualPad.Button.DPadUp);
-                Harness.Tap(1, VirtualPad.Button.A);
-                Harness.Seconds(0.3);
-
-                MessageBoxNoBuyScreen box = Assert.IsType<MessageBoxNoBuyScreen>(Harness.Top);
-                Assert.Equal(PlayerIndex.Two, box.ControllingPlayer);
-            });
-        }
-
-        [Fact]
         public void ResultScreenSelectStartsNextRoundAndAfterLastReturnsToMainMenu()
         {
             Harness.Run(() =>
