@@ -55,7 +55,7 @@ namespace GameStateManagement
         public bool IsExiting
         {
             get { return isExiting; }
-            protected internal set { isExiting = value; }
+            internal set { isExiting = value; }
         }
 
         /// <summary>

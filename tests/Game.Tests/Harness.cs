@@ -239,13 +239,23 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// The lobby as the main menu opens it, fully on.
+        /// </summary>
+        public static LobbyScreen OpenLobby()
+        {
+            LobbyScreen lobby = new LobbyScreen();
+            Manager.AddScreen(lobby, null);
+            Seconds(0.6);
+            return lobby;
+        }
+
+        /// <summary>
         /// Joins both pads in the lobby and starts a match, as players do. The round has just
         /// begun when it returns.
         /// </summary>
         public static GameplayScreen StartMatch()
         {
-            Manager.AddScreen(new LobbyScreen(), null);
-            Seconds(0.6);
+            OpenLobby();
             Tap(0, VirtualPad.Button.X);
             Tap(1, VirtualPad.Button.X);
             Tap(0, VirtualPad.Button.A);

@@ -20,8 +20,7 @@ namespace Game.Tests
         {
             Harness.Run(() =>
             {
-                Harness.Manager.AddScreen(new LobbyScreen(), null);
-                Harness.Seconds(0.6);
+                Harness.OpenLobby();
 
                 // Pads One and Two are connected, so the keyboard takes slot Three.
                 Harness.TapKey(Keys.X);
@@ -64,8 +63,7 @@ namespace Game.Tests
         {
             Harness.Run(() =>
             {
-                Harness.Manager.AddScreen(new LobbyScreen(), null);
-                Harness.Seconds(0.6);
+                Harness.OpenLobby();
                 Harness.Tap(1, VirtualPad.Button.X);
                 Assert.Equal("Player Two", Globals.playerList[0].Name);
 

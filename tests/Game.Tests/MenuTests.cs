@@ -82,8 +82,11 @@ namespace Game.Tests
             });
         }
 
+        /// <summary>
+        /// Also the menu entries' Left, Right and Selected events, as the options screen hooks them.
+        /// </summary>
         [Fact]
-        public void OptionsVolumesWrapBothWaysAndSfxChangePlaysTheSample()
+        public void OptionsEntriesStepVolumesWrappingBothWaysAndBackLeaves()
         {
             Harness.Run(() =>
             {
@@ -118,8 +121,7 @@ namespace Game.Tests
             Harness.Run(() =>
             {
                 Gamer.SignIn("Painter", PlayerIndex.One);
-                Harness.Manager.AddScreen(new LobbyScreen(), null);
-                Harness.Seconds(0.6);
+                Harness.OpenLobby();
 
                 Harness.Tap(1, VirtualPad.Button.X);
                 Harness.Tap(1, VirtualPad.Button.X);
@@ -143,8 +145,7 @@ namespace Game.Tests
         {
             Harness.Run(() =>
             {
-                Harness.Manager.AddScreen(new LobbyScreen(), null);
-                Harness.Seconds(0.6);
+                Harness.OpenLobby();
                 Harness.Tap(0, VirtualPad.Button.DPadDown);
 
                 Harness.Tap(0, VirtualPad.Button.DPadRight);
@@ -169,9 +170,7 @@ namespace Game.Tests
             {
                 Globals.round = 7;
                 Score oldScore = Globals.score;
-                LobbyScreen lobby = new LobbyScreen();
-                Harness.Manager.AddScreen(lobby, null);
-                Harness.Seconds(0.6);
+                LobbyScreen lobby = Harness.OpenLobby();
 
                 Harness.Tap(0, VirtualPad.Button.X);
                 Harness.Tap(0, VirtualPad.Button.A);
@@ -194,8 +193,7 @@ namespace Game.Tests
         {
             Harness.Run(() =>
             {
-                Harness.Manager.AddScreen(new LobbyScreen(), null);
-                Harness.Seconds(0.6);
+                Harness.OpenLobby();
                 Harness.Tap(0, VirtualPad.Button.DPadUp);
                 Harness.Tap(0, VirtualPad.Button.A);
                 Harness.Seconds(0.6);

@@ -63,27 +63,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MenuEntryRaisesSelectedLeftAndRight()
-        {
-            Harness.Run(() =>
-            {
-                Harness.Manager.AddScreen(new OptionsMenuScreen(), null);
-                Harness.Seconds(0.6);
-
-                Harness.Tap(0, VirtualPad.Button.DPadRight);
-                Assert.Equal(9, Globals.musicVolume);
-                Harness.Tap(1, VirtualPad.Button.DPadLeft);
-                Harness.Tap(1, VirtualPad.Button.DPadLeft);
-                Assert.Equal(7, Globals.musicVolume);
-
-                Harness.Tap(0, VirtualPad.Button.DPadUp);
-                Harness.Tap(0, VirtualPad.Button.A);
-                Harness.Seconds(0.6);
-                Assert.Empty(Harness.Screens);
-            });
-        }
-
-        [Fact]
         public void CreditsOpenFromMainMenuAndBackReturns()
         {
             Harness.Run(() =>
