@@ -100,7 +100,7 @@ namespace Paint_Wars
             {
                 // The ray runs back along this frame's path. A hit only counts when its distance
                 // is within the ship's sphere radius.
-                Ray ray = new Ray(position, oldPosition - position);
+                Ray ray = new Ray(position, Vector3.Normalize(oldPosition - position));
 
                 foreach (Ship ship in Globals.shipList)
                 {
@@ -276,7 +276,7 @@ namespace Paint_Wars
                     float x = (leftPos.X + (line - leftPos.Z) / slope);
                     if ((x > start && x < end))
                     {
-                        if (ricochet > 0)
+                        if (toDieIfWall && ricochet > 0)
                         {
                             // A horizontal face flips Z velocity, and the position is rewound to
                             // before the crossing so the bullet does not end up inside the wall.
@@ -301,7 +301,7 @@ namespace Paint_Wars
                     float z = (leftPos.Z + slope * (line - leftPos.X));
                     if ((z > start && z < end))
                     {
-                        if (ricochet > 0)
+                        if (toDieIfWall && ricochet > 0)
                         {
                             speed.X = -speed.X;
                             position = oldPosition;
@@ -327,8 +327,8 @@ namespace Paint_Wars
         /// <returns>Returns true if the ship is on the other side of a wall, and the shot is supposed to hit</returns>
         private bool CheckIfShipOnOtherWallSideAll(Vector3 shipPosition)
         {
-            // This reuses CheckCollisionWithLine with toDieIfWall set to false, but that call can
-            // still change a ricochet bullet's speed and position when it crosses a wall.
+            // This reuses CheckCollisionWithLine with toDieIfWall set to false, so it only tests
+            // and neither kills nor bounces the bullet.
             bool returnValue = false;
             Vector3 leftPos;
             Vector3 rightPos;

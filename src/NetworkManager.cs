@@ -60,7 +60,9 @@ namespace Paint_Wars
                         return;
                     }
 
-                    // Join the first session we see.
+                    // Join the first session we see, leaving the one we had.
+                    if (session != null)
+                        session.Dispose();
                     session = NetworkSession.Join(availableSessions[0]);
                     HookSessionEvents();
                 }

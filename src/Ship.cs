@@ -97,8 +97,8 @@ namespace Paint_Wars
             Vector2 normalizedSpeed = speed;
             normalizedSpeed.Normalize();
             // The top speed scales with stick deflection, so a half-pushed stick caps the craft at
-            // half of maxShipSpeed.
-            if (speed.Length() > (input.MovementDirection.Length() * Globals.maxShipSpeed))
+            // half of maxShipSpeed. A released stick sets no cap; the craft brakes below instead.
+            if (input.MovementDirection.Length() > 0 && speed.Length() > (input.MovementDirection.Length() * Globals.maxShipSpeed))
             {
                 speed.Normalize();
                 speed = speed * input.MovementDirection.Length() * Globals.maxShipSpeed;
@@ -106,9 +106,9 @@ namespace Paint_Wars
 
             if (input.MovementDirection.X == 0 && input.MovementDirection.Y == 0)
             {
-                // Below 0.1 the speed is snapped to zero so braking cannot overshoot and reverse
-                // direction.
-                if (speed.Length() > 0.1f)
+                // Below one frame's braking the speed is snapped to zero so braking cannot
+                // overshoot and reverse direction.
+                if (speed.Length() > Globals.shipDeceleration * (float)gameTime.ElapsedGameTime.Milliseconds)
                     speed -= normalizedSpeed * Globals.shipDeceleration * (float)gameTime.ElapsedGameTime.Milliseconds;
                 else
                 {

@@ -68,13 +68,13 @@ namespace Paint_Wars
                 // Walls on the negative side start further negative and walls on the positive side
                 // further positive, so each slides in from its own edge.
                 if (isHorizontal && position.Z < 0) 
-                    offset.Z = magnitude;
-                else if (isHorizontal && position.Z >= 0)
                     offset.Z = -magnitude;
+                else if (isHorizontal && position.Z >= 0)
+                    offset.Z = magnitude;
                 else if (!isHorizontal && position.X < 0)
-                    offset.X = magnitude;
-                else if (!isHorizontal && position.X >= 0)
                     offset.X = -magnitude;
+                else if (!isHorizontal && position.X >= 0)
+                    offset.X = magnitude;
             }
             
         }

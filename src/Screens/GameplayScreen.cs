@@ -252,8 +252,12 @@ namespace Paint_Wars.Screens
             //when (almost) everybody is dead and the timer isn't running yet
             if (livingPlayers <= 1 && timeOfLastDead == 0)
             {
-                Globals.score.AddScore(winner.PlayerNo, 25);
-                winner.setScoreDisplay(gameTime, "Survive +25");
+                // When the last ones die together, nobody survives.
+                if (livingPlayers == 1)
+                {
+                    Globals.score.AddScore(winner.PlayerNo, 25);
+                    winner.setScoreDisplay(gameTime, "Survive +25");
+                }
 
                 //start the timer
                 timeOfLastDead = gameTime.TotalGameTime.TotalSeconds;

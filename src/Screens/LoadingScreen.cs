@@ -132,7 +132,7 @@ namespace Paint_Wars.Screens
                 Vector2 textPosition = (viewportSize - textSize) / 2;
 
                 // Fade the text to alpha during transitions.
-                Color color = new Color(255, 255, 255, TransitionAlpha);
+                Color color = Color.White * (TransitionAlpha / 255f);
 
                 // Draw the text.
                 spriteBatch.Begin();

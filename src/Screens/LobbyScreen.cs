@@ -146,8 +146,7 @@ namespace Paint_Wars.Screens
                         case PlayerIndex.One: color = playerColor[0]; break;
                         case PlayerIndex.Two: color = playerColor[1]; break;
                         case PlayerIndex.Three: color = playerColor[2]; break;
-                        // Pad four falls through to the default and is drawn in black with full
-                        // alpha.
+                        case PlayerIndex.Four: color = playerColor[3]; break;
                         default: break;
                     }
                     

@@ -145,7 +145,7 @@ namespace Paint_Wars.Screens
                                                           (int)textSize.Y + vPad * 2);
 
             // Fade the popup alpha during transitions.
-            Color color = new Color(255, 255, 255, (int)TransitionAlpha);
+            Color color = Color.White * (TransitionAlpha / 255f);
 
             spriteBatch.Begin();
 

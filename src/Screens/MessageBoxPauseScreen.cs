@@ -141,7 +141,7 @@ namespace Paint_Wars.Screens
                                                           (int)textSize.Y + vPad * 2);
 
             // Fade the popup alpha during transitions.
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = Color.White * (TransitionAlpha / 255f);
 
             spriteBatch.Begin();
             spriteBatch.Draw(pauseTexture, backgroundRectangle, color);

@@ -143,7 +143,7 @@ namespace Paint_Wars.Screens
                             (int)textPosition.Y - 16,
                             (int)textSize.X + 64,
                             (int)textSize.Y + 32);
-            Color col = new Color(255, 255, 255, TransitionAlpha);
+            Color col = Color.White * (TransitionAlpha / 255f);
 
             spriteBatch.Begin();
 

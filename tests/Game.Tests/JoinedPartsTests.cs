@@ -2,6 +2,7 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Net;
 using Paint_Wars;
 using Paint_Wars.Screens;
 using VirtualPads;
@@ -70,6 +71,14 @@ namespace Game.Tests
                 Gamer.SignIn("Painter", PlayerIndex.Two);
                 Harness.Frames(1);
                 Assert.Equal("Painter", Globals.playerList[0].Name);
+
+                // A session that ends is dropped, and the next frame creates a new one.
+                NetworkManager network = Harness.Field<NetworkManager>(Harness.Game, "networkManager");
+                NetworkSession ended = Harness.Field<NetworkSession>(network, "session");
+                ended.End(NetworkSessionEndReason.HostEndedSession);
+                Harness.Frames(1);
+                Assert.NotNull(Harness.Field<NetworkSession>(network, "session"));
+                Assert.NotSame(ended, Harness.Field<NetworkSession>(network, "session"));
             });
         }
 

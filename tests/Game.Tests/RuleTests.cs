@@ -150,6 +150,12 @@ namespace Game.Tests
                 Run(blocked, 0, 20);
                 Assert.Equal(1, Globals.score.GetHits(0));
                 Assert.True(blocked.MarkedForDeath);
+
+                // A shot fired up misses a ship just below the shooter.
+                ShipAt(PlayerIndex.Three, 3.2f, 30);
+                Bullet away = new Bullet(shooter, red, shooter.Position, Aim(0, 1), Globals.WeaponType.STANDARD);
+                Run(away, 0, 20);
+                Assert.Equal(1, Globals.score.GetHits(0));
             });
         }
 
@@ -231,6 +237,17 @@ namespace Game.Tests
                 Assert.Equal(86.25f * 0.016f, half.Position.X - halfX, 3);
                 Assert.Equal(150f * 0.016f, full.Position.X - fullX, 3);
                 Assert.Equal(100, full.Position.Z);
+
+                // Let go, the craft loses 16 units a second each frame, then stands still.
+                Sticks(Game1.inputState, PlayerIndex.Two, Vector2.Zero, Vector2.Zero);
+                fullX = full.Position.X;
+                full.Update(At(31));
+                Assert.Equal(134f * 0.016f, full.Position.X - fullX, 3);
+                for (int i = 32; i < 50; i++)
+                    full.Update(At(i));
+                fullX = full.Position.X;
+                full.Update(At(50));
+                Assert.Equal(fullX, full.Position.X);
             });
         }
 
@@ -252,6 +269,16 @@ namespace Game.Tests
                 Assert.Equal(-radius - 1, above.Position.Z, 3);
                 Assert.Equal(radius + 1, below.Position.Z, 3);
                 Assert.Equal(radius, Vector3.Distance(atEnd.Position, new Vector3(-50, 0, 0)), 3);
+
+                // A second into a round, walls are still 100 units out on their own side.
+                Wall top = new Wall(new Vector3(-50, 0, -150), true, 100);
+                Wall left = new Wall(new Vector3(-250, 0, -50), false, 100);
+                Globals.wallList[0].Update(1);
+                top.Update(1);
+                left.Update(1);
+                Assert.Equal(100, Harness.Field<Vector3>(Globals.wallList[0], "offset").Z, 3);
+                Assert.Equal(-100, Harness.Field<Vector3>(top, "offset").Z, 3);
+                Assert.Equal(-100, Harness.Field<Vector3>(left, "offset").X, 3);
             });
         }
 
