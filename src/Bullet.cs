@@ -67,11 +67,10 @@ namespace Paint_Wars
             speed.Normalize();
             speed = speed * Globals.bulletSpeed;
 
-            rotation = (float)Math.Atan2((double)(-speed.Z), (double)speed.X) - MathHelper.PiOver2;
+            rotation = (float)Math.Atan2(-speed.Z, speed.X) - MathHelper.PiOver2;
             if (weaponType == Globals.WeaponType.BOMB)
             {
-                double random = Globals.random.NextDouble();
-                rotation += (float)random * 3.14f;
+                rotation += (float)Globals.random.NextDouble() * 3.14f;
             }
 
             // The stick deflection, from 0 to 1, is saved so that bombs can fly a distance in
@@ -92,10 +91,10 @@ namespace Paint_Wars
             // seconds.
             position = position + speed * 0.001f * gameTime.ElapsedGameTime.Milliseconds;
 
-            // CollisionSphere with walls
+            // Collision with walls
             CheckCollisionWithWalls(oldPosition);
 
-            // CollisionSphere with ships
+            // Collision with ships
             if (hasHitWall == false)
             {
                 // The ray runs back along this frame's path. A hit only counts when its distance
@@ -107,8 +106,8 @@ namespace Paint_Wars
                     if (this.firingShip.PlayerNo != ship.PlayerNo && ship.IsAlive())
                     {
                         BoundingSphere boundingSphere = ship.CollisionSphere;
-                        float? radius = ray.Intersects(boundingSphere);
-                        if (radius != null && radius < boundingSphere.Radius)
+                        float? distance = ray.Intersects(boundingSphere);
+                        if (distance != null && distance < boundingSphere.Radius)
                         {
                             // This skips ships that have a wall between them and the bullet, so
                             // shots do not pass through walls.
@@ -206,30 +205,30 @@ namespace Paint_Wars
         }
 
         /// <summary>
-        /// CollisionSphere with walls - to kill or ricochet
+        /// Collision with walls - to kill or ricochet
         /// </summary>
         private void CheckCollisionWithWalls(Vector3 oldPosition)
         {
             hasHitWall = false;
 
             // Variables for line used to check collision
-            // 1. Point - leftPos, 2. Point - oldPosition, or switched
+            // 1. Point - leftPos, 2. Point - rightPos
             // leftPos = position or oldPosition if it's left of the other
-            Vector3 oldPositionERR;    // used to correct error
+            Vector3 rightPos;    // point of the line that is on the right side, or the bottom
             Vector3 leftPos;    // point of the line that is on the left side, or the top
             if (position.X <= oldPosition.X)
             {
                 leftPos = position;
-                oldPositionERR = oldPosition;
+                rightPos = oldPosition;
             }
             else
             {
                 leftPos = oldPosition;
-                oldPositionERR = position;
+                rightPos = position;
             }
 
-            Vector3 CSSpeed = oldPositionERR - leftPos;     // CSSpeed of the bullet in a straight line
-            float slope = CSSpeed.Z / CSSpeed.X;    // k in (y = kx + n), where n = 0
+            Vector3 direction = rightPos - leftPos;     // direction of the bullet in a straight line
+            float slope = direction.Z / direction.X;    // k in (y = kx + n), where n = 0
 
             foreach (Wall wall in Globals.wallList)
             {
@@ -282,7 +281,7 @@ namespace Paint_Wars
                             // before the crossing so the bullet does not end up inside the wall.
                             speed.Z = -speed.Z;
                             position = oldPosition;
-                            rotation = (float)Math.Atan2((double)(-speed.Z), (double)speed.X) - MathHelper.PiOver2;
+                            rotation = (float)Math.Atan2(-speed.Z, speed.X) - MathHelper.PiOver2;
                             ricochet--;
                         }
                         else if (toDieIfWall)
@@ -305,7 +304,7 @@ namespace Paint_Wars
                         {
                             speed.X = -speed.X;
                             position = oldPosition;
-                            rotation = (float)Math.Atan2((double)(-speed.Z), (double)speed.X) - MathHelper.PiOver2;
+                            rotation = (float)Math.Atan2(-speed.Z, speed.X) - MathHelper.PiOver2;
                             ricochet--;
                         }
                         else if (toDieIfWall)
@@ -324,7 +323,7 @@ namespace Paint_Wars
         /// Used to check if the ship is hit by the bullet. Considers wether the bullet is ricocheted or not.
         /// </summary>
         /// <param name="shipPosition">Passed ship</param>
-        /// <returns>Returns true if the ship is on the other side of a wall, and the shot is supposed to hit</returns>
+        /// <returns>Returns true if the ship is on the other side of a wall, so the shot must not hit it</returns>
         private bool CheckIfShipOnOtherWallSideAll(Vector3 shipPosition)
         {
             // This reuses CheckCollisionWithLine with toDieIfWall set to false, so it only tests
@@ -405,7 +404,7 @@ namespace Paint_Wars
                     // Use shipColor to paint it
                     effect.DiffuseColor = color;
 
-                    // CollisionSphere position and rotation
+                    // Position and rotation
                     effect.World = Matrix.CreateRotationY(this.rotation);
                     effect.World = effect.World * Matrix.CreateTranslation(this.position);
 
