@@ -45,7 +45,6 @@ namespace Paint_Wars
 
         public void Draw(SpriteBatch spriteBatch, float energy, float xPos)
         {
-            Vector2 scale = new Vector2(175f, 175f);
             float normXPos = ((xPos / 587f) + 0.5f) * Game1.graphics.PreferredBackBufferWidth;
             destination.X = (int)normXPos - 25;
             destination.Width = (int)(energy * 0.5f);

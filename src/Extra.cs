@@ -150,12 +150,12 @@ namespace Paint_Wars
         public void NewDraw(SpriteBatch spriteBatch)
         {
             
-            Vector2 size = new Vector2(50, 50);
+            Vector2 origin = new Vector2(50, 50);
             Vector2 newPos = new Vector2();
             newPos.X = ((position.X / 587f) + 0.5f) * Game1.graphics.PreferredBackBufferWidth;
             newPos.Y = (((position.Z + offset.Z) / 330f) + 0.5f) * Game1.graphics.PreferredBackBufferHeight;
 
-            spriteBatch.Draw(texture, newPos, null, Color.White, -rotation, size, 0.4f*scale, SpriteEffects.None, 0.6f);
+            spriteBatch.Draw(texture, newPos, null, Color.White, -rotation, origin, 0.4f*scale, SpriteEffects.None, 0.6f);
             
         }
 

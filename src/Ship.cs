@@ -108,8 +108,8 @@ namespace Paint_Wars
             {
                 // Below one frame's braking the speed is snapped to zero so braking cannot
                 // overshoot and reverse direction.
-                if (speed.Length() > Globals.shipDeceleration * (float)gameTime.ElapsedGameTime.Milliseconds)
-                    speed -= normalizedSpeed * Globals.shipDeceleration * (float)gameTime.ElapsedGameTime.Milliseconds;
+                if (speed.Length() > Globals.shipDeceleration * gameTime.ElapsedGameTime.Milliseconds)
+                    speed -= normalizedSpeed * Globals.shipDeceleration * gameTime.ElapsedGameTime.Milliseconds;
                 else
                 {
                     speed.X = 0;
@@ -141,9 +141,9 @@ namespace Paint_Wars
                     Globals.bulletList.Add(b);
                     lastShotTime = gameTime.TotalGameTime.TotalMilliseconds;
                     Cue gunShot = Globals.soundBank.GetCue("button-20");
-                    AudioEmitter zz = new AudioEmitter();
-                    zz.Position = position;
-                    gunShot.Apply3D(Globals.listener, zz);
+                    AudioEmitter emitter = new AudioEmitter();
+                    emitter.Position = position;
+                    gunShot.Apply3D(Globals.listener, emitter);
                     // sfxVolume maps linearly onto the cue's Volume variable: 0 gives -45 and 10
                     // gives 6.
                     gunShot.SetVariable("Volume", -45 + (Globals.sfxVolume * 5.1f));
@@ -281,7 +281,7 @@ namespace Paint_Wars
         private void UpdateDying(GameTime gameTime) {
 
             // Shrinks at 0.5 per second, so from scale 1 it reaches 0.1 in 1.8 seconds.
-            this.scaling -= (gameTime.ElapsedGameTime.Milliseconds * 0.0005f); ;
+            this.scaling -= (gameTime.ElapsedGameTime.Milliseconds * 0.0005f);
 
             if(scaling <= 0.1f) {
                 this.state = StateEnum.DEAD;
@@ -334,7 +334,7 @@ namespace Paint_Wars
         public void NewDraw(SpriteBatch spriteBatch)
         {
             
-            Vector2 size = new Vector2(175, 175);
+            Vector2 origin = new Vector2(175, 175);
             Vector2 newPos = new Vector2();
             // Maps world X of ±293.5 and Z of ±165 onto the full back buffer width and height.
             newPos.X = ((position.X / 587f) + 0.5f) * Game1.graphics.PreferredBackBufferWidth;
@@ -344,7 +344,7 @@ namespace Paint_Wars
             
             // Rotation is negated because screen Y points down while the world angle is measured
             // the other way.
-            spriteBatch.Draw(texture, newPos, null, c, -rotation, size, 0.13f*scaling, SpriteEffects.None, this.layerDepth);
+            spriteBatch.Draw(texture, newPos, null, c, -rotation, origin, 0.13f*scaling, SpriteEffects.None, this.layerDepth);
 
             energyBar.Draw(spriteBatch, energy, position.X);
             scoreDisplay.Draw(position, spriteBatch);
@@ -361,9 +361,9 @@ namespace Paint_Wars
             {
                 this.state = StateEnum.DYING;
                 Cue crashing = Globals.soundBank.GetCue("paper-rip-1");
-                AudioEmitter zz = new AudioEmitter();
-                zz.Position = position;
-                crashing.Apply3D(Globals.listener, zz);
+                AudioEmitter emitter = new AudioEmitter();
+                emitter.Position = position;
+                crashing.Apply3D(Globals.listener, emitter);
                 crashing.SetVariable("Volume", -45 + (Globals.sfxVolume * 5.1f));
                 crashing.Play();
                 return true;
