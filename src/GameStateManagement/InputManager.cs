@@ -24,7 +24,7 @@ namespace GameStateManagement
     public enum ScreenState
     {
         /// <summary>
-        /// MenuEntriesScreen Draw slides text left during TransitionOn and right in every other
+        /// MenuScreen.Draw slides text left during TransitionOn and right in every other
         /// state.
         /// </summary>
         TransitionOn,

@@ -129,8 +129,8 @@ namespace Paint_Wars.Screens
         {
             // When another screen covers this one or has focus, game logic, the round timer and
             // the pause check are all frozen.
-            bool justEntered = coveredByOtherScreen || otherScreenHasFocus;
-            if (!justEntered)
+            bool isFrozen = coveredByOtherScreen || otherScreenHasFocus;
+            if (!isFrozen)
             {
                 CheckPause();
                 if (toReset)
@@ -161,11 +161,11 @@ namespace Paint_Wars.Screens
                 }
                 else
                 {
-                    bool writeAndGoToResultScreen = UpdatePlay(gameTime);
+                    bool isRoundRunning = UpdatePlay(gameTime);
                     // Reaching here means the 3-second delay after the last death has passed.
                     // Scores are totalled once, the result screen is pushed, and the next unfrozen
                     // Update resets the round.
-                    if (!writeAndGoToResultScreen && Globals.round <= Globals.maxRounds)
+                    if (!isRoundRunning && Globals.round <= Globals.maxRounds)
                     {
                         Globals.score.Addup();
 
@@ -410,7 +410,7 @@ namespace Paint_Wars.Screens
 
             ScreenManager.SpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
             MouseState rawMouseState = Mouse.GetState();
-            Vector2 curPos = new Vector2(rawMouseState.X, Mouse.GetState().Y);
+            Vector2 curPos = new Vector2(rawMouseState.X, rawMouseState.Y);
 
 
             ScreenManager.SpriteBatch.Draw(cursorTex,

@@ -127,8 +127,8 @@ namespace Paint_Wars.Screens
                 Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
                 Vector2 viewportSize = new Vector2(viewport.Width, viewport.Height);
                
-                String lingo = "Loading...";
-                Vector2 textSize = font.MeasureString(lingo);
+                String message = "Loading...";
+                Vector2 textSize = font.MeasureString(message);
                 Vector2 textPosition = (viewportSize - textSize) / 2;
 
                 // Fade the text to alpha during transitions.
@@ -136,7 +136,7 @@ namespace Paint_Wars.Screens
 
                 // Draw the text.
                 spriteBatch.Begin();
-                spriteBatch.DrawString(font, "Loading...", textPosition, color);
+                spriteBatch.DrawString(font, message, textPosition, color);
                 spriteBatch.End();
             }
         }

@@ -9,7 +9,7 @@ namespace Paint_Wars.Screens
 {
     public class StartScreen : GameScreen
     {
-        Game1 Game;
+        Game1 game;
         PlayerIndex playerIndex;
 
         Rectangle uiBounds, titleBounds;
@@ -21,11 +21,11 @@ namespace Paint_Wars.Screens
         SpriteFont font;
 
         double exitingStartTime;
-        bool Exiting = false;
+        bool exiting = false;
 
         public StartScreen(Game1 game)
         {
-            Game = game;
+            this.game = game;
         }
 
         public override void Initialize()
@@ -36,15 +36,15 @@ namespace Paint_Wars.Screens
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
             // The inset is taken from the height: a 720 px viewport gives 36, so the title bounds
             // are 360 - 36 = 324 px tall.
-            int titleSafeXInset = (int)(viewport.Height * 0.05);
+            int titleSafeYInset = (int)(viewport.Height * 0.05);
 
             uiBounds = new Rectangle(0, 0, 1280, 720);
-            titleBounds = new Rectangle(uiBounds.X, uiBounds.Y, uiBounds.Width, viewport.Height / 2 - titleSafeXInset);
+            titleBounds = new Rectangle(uiBounds.X, uiBounds.Y, uiBounds.Width, viewport.Height / 2 - titleSafeYInset);
 
 
             zeroPos = new Vector2(0, 0);
             // The prompt sits centred and 90% of the way down: (640, 648) for 1280x720.
-            startPos = new Vector2((float)(uiBounds.X + uiBounds.Width / 2), uiBounds.Height * 0.9f);
+            startPos = new Vector2(uiBounds.X + uiBounds.Width / 2, uiBounds.Height * 0.9f);
 
             logoPos = new Vector2(640, 300);
             logoScale = 1;
@@ -70,16 +70,16 @@ namespace Paint_Wars.Screens
         {
             // Once exiting, input is no longer read, so a second Start press does not restart the
             // animation.
-            if (!Exiting)
+            if (!exiting)
             {
                 if (Game1.inputState.IsMenuSelect(null, out playerIndex))
                 {
-                    Exiting = true;
+                    exiting = true;
 
                 }
 
             }
-            if (Exiting)
+            if (exiting)
             {
                 FinishStart(gameTime);
             }
@@ -122,10 +122,10 @@ namespace Paint_Wars.Screens
             spriteBatch.Draw(Globals.paperTexture, zeroPos, Color.White);
             spriteBatch.Draw(Globals.logoTexture, logoPos, null, Color.White, 0f, logoOrigin, logoScale, SpriteEffects.None, 0.5f);
 
-            float time = 2;
+            float pulseRate = 2;
             // Cos is mapped from [-1, 1] to [0, 1] for the alpha. At 2 radians per second the
             // prompt fades out and back every pi seconds, about 3.1 s.
-            float t = (float)Math.Cos(gameTime.TotalGameTime.TotalSeconds * time);
+            float t = (float)Math.Cos(gameTime.TotalGameTime.TotalSeconds * pulseRate);
             t = (t + 1) / 2;
             Color animatedColor = new Color(0, 0, 0, t);
             spriteBatch.DrawString(font, "Press Start", startPos, animatedColor, 0f, startOrigin, 2.0f, SpriteEffects.None, 0.1f);
