@@ -339,19 +339,19 @@ namespace GameStateManagement
         /// </summary>
         private void GetKeyboardInput(ref NeutralInput input, Vector3 shipPosition)
         {
-            if (Microsoft.Xna.Framework.Input.Keyboard.GetState().IsKeyDown(Keys.Up) || Microsoft.Xna.Framework.Input.Keyboard.GetState().IsKeyDown(Keys.W))
+            if (Keyboard.GetState().IsKeyDown(Keys.Up) || Keyboard.GetState().IsKeyDown(Keys.W))
             {
                 input.MovementDirection.Y += 1.0f;
             }
-            if (Microsoft.Xna.Framework.Input.Keyboard.GetState().IsKeyDown(Keys.Down) || Microsoft.Xna.Framework.Input.Keyboard.GetState().IsKeyDown(Keys.S))
+            if (Keyboard.GetState().IsKeyDown(Keys.Down) || Keyboard.GetState().IsKeyDown(Keys.S))
             {
                 input.MovementDirection.Y -= 1.0f;
             }
-            if (Microsoft.Xna.Framework.Input.Keyboard.GetState().IsKeyDown(Keys.Right) || Microsoft.Xna.Framework.Input.Keyboard.GetState().IsKeyDown(Keys.D))
+            if (Keyboard.GetState().IsKeyDown(Keys.Right) || Keyboard.GetState().IsKeyDown(Keys.D))
             {
                 input.MovementDirection.X += 1.0f;
             }
-            if (Microsoft.Xna.Framework.Input.Keyboard.GetState().IsKeyDown(Keys.Left) || Microsoft.Xna.Framework.Input.Keyboard.GetState().IsKeyDown(Keys.A))
+            if (Keyboard.GetState().IsKeyDown(Keys.Left) || Keyboard.GetState().IsKeyDown(Keys.A))
             {
                 input.MovementDirection.X -= 1.0f;
             }
@@ -362,16 +362,16 @@ namespace GameStateManagement
                 input.MovementDirection.Normalize();
             }
 
-            if (Microsoft.Xna.Framework.Input.Mouse.GetState().LeftButton == ButtonState.Pressed)
+            if (Mouse.GetState().LeftButton == ButtonState.Pressed)
             {
                 input.WantsToFire = true;
                 // The cursor becomes a fraction of the back buffer centred on 0 (-0.5..0.5) and
                 // scaled by 587. A cursor in the middle of the screen gives X = -shipPosition.X.
-                input.FireDirection.X = ((float)(Microsoft.Xna.Framework.Input.Mouse.GetState().X) / (float)(Game1.graphics.PreferredBackBufferWidth) - 0.5f) * 587;
+                input.FireDirection.X = ((float)Mouse.GetState().X / Game1.graphics.PreferredBackBufferWidth - 0.5f) * 587;
                 input.FireDirection.X = input.FireDirection.X - shipPosition.X;
                 // Screen Y grows downward, hence the negation before scaling by 330. The ship's Z
                 // is combined here, not its Y.
-                input.FireDirection.Y = -((float)(Microsoft.Xna.Framework.Input.Mouse.GetState().Y) / (float)(Game1.graphics.PreferredBackBufferHeight) - 0.5f) * 330;
+                input.FireDirection.Y = -((float)Mouse.GetState().Y / Game1.graphics.PreferredBackBufferHeight - 0.5f) * 330;
                 input.FireDirection.Y = input.FireDirection.Y + shipPosition.Z;
                 input.FireDirection.Normalize();
             }
